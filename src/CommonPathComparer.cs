@@ -36,7 +36,8 @@ namespace Check.R.Crawlers.Fix
                 return false;
             }
 
-            return y.StartsWith(x, stringComparison);
+            // Whole segments only: "C:\a" holds "C:\a\b" but not "C:\ab\c".
+            return (y + Path.DirectorySeparatorChar).StartsWith(x.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, stringComparison);
         }
 
         /// <summary>
