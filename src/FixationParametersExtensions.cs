@@ -212,8 +212,8 @@ namespace Check.R.Crawlers.Fix
 
     /// <summary>
     /// Appends the job to rootXml in the order fs_fixation, reg_fixation, checksum_method,
-    /// mirroring what ToFixationParameters reads. checksum_method is written only when a file
-    /// system part exists.
+    /// enable_detailed_logging, mirroring what ToFixationParameters reads. checksum_method is
+    /// written only when a file system part exists.
     /// </summary>
     public static XElement AttachToXml(this FixationParameters fixationParameters, XElement rootXml) {
             if (fixationParameters == null)
@@ -237,6 +237,7 @@ namespace Check.R.Crawlers.Fix
             if (fixationParameters.FileSystem != null) {
                 rootXml.Add(new XElement(ChecksumMethodName, fixationParameters.FileSystem.FixationHashType));
             }
+            rootXml.Add(new XElement(EnableDetailedLoggingName, fixationParameters.EnableDetailedLogging));
 
             return rootXml;
         }

@@ -47,6 +47,7 @@ namespace Check.R.Crawlers.Fix.Tests
             var again = parameters.AttachToXml(new XElement("job")).ToFixationParameters();
 
             Assert.Equal(parameters.FixationType, again.FixationType);
+            Assert.True(again.EnableDetailedLogging);
             Assert.Equal(parameters.FileSystem.IncludeDirectories, again.FileSystem.IncludeDirectories);
             Assert.Equal(parameters.FileSystem.ExcludeDirectories, again.FileSystem.ExcludeDirectories);
             Assert.Equal(parameters.FileSystem.FileSearchPatterns, again.FileSystem.FileSearchPatterns);
