@@ -188,9 +188,22 @@ namespace Check.R.Crawlers.Fix
                  */
                 w.WriteStartElement("entries");
                 // LongCount enumerates RegistryEntries once more before the loop below enumerates
-                // it again.
+                // it again. Like the files count, it includes any entries skipped below.
                 w.WriteAttributeString("count", registryFixation.RegistryEntries.LongCount().ToString(CultureInfo.InvariantCulture));
                 foreach (var registryEntry in registryFixation.RegistryEntries) {
+                    try {
+                        // As with file paths, a key, name or value that XML cannot represent would
+                        // make the writer throw and lose the whole result, so the entry is skipped.
+                        XmlConvert.VerifyXmlChars(registryEntry.Key);
+                        XmlConvert.VerifyXmlChars(registryEntry.ValueName);
+                        if (registryEntry.Value != null) {
+                            XmlConvert.VerifyXmlChars(registryEntry.Value);
+                        }
+                    }
+                    catch (Exception exception) {
+                        Logger.Error(exception, "Registry entry \"" + registryEntry.Key + "\\" + registryEntry.ValueName + "\" contains incorrect chars for XML. Skipping.");
+                        continue;
+                    }
                     w.WriteStartElement("entry");
                     w.WriteAttributeString("key", registryEntry.Key);
                     w.WriteAttributeString("name", registryEntry.ValueName);

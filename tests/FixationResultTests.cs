@@ -10,7 +10,7 @@ namespace Check.R.Crawlers.Fix.Tests
     public class FixationResultTests
     {
         [Fact]
-        public void WritesBothPartsAndLeavesOutPathsThatXmlCantCarry()
+        public void WritesBothPartsAndLeavesOutEntriesThatXmlCantCarry()
         {
             var fileSystem = new FileSystemFixationParameters { FixationHashType = FixationHashType.Sha1, FileSearchOption = SearchOption.AllDirectories };
             fileSystem.IncludeDirectories.Add("/data");
@@ -24,7 +24,8 @@ namespace Check.R.Crawlers.Fix.Tests
                 new FileFixationEntry("/data/b\u0001.dll", "CD34")
             }, now, now)).Merge(FixationResult.New(new RegistryFixation(registry, new[]
             {
-                new RegistryEntry("HKLM\\Software", "Version", RegistryValueKind.String, "1.0")
+                new RegistryEntry("HKLM\\Software", "Version", RegistryValueKind.String, "1.0"),
+                new RegistryEntry("HKLM\\Software", "Bad\u0001Name", RegistryValueKind.String, "x")
             }, now, now)));
 
             var xml = result.ToXml();
@@ -40,8 +41,8 @@ namespace Check.R.Crawlers.Fix.Tests
 
             var reg = xml.Element("reg_fixation_results");
             Assert.Equal("HKLM\\Software", reg.Element("fixation_job").Element("include").Element("reg").Attribute("path").Value);
-            Assert.Equal("1", reg.Element("entries").Attribute("count").Value);
-            var entry = reg.Element("entries").Element("entry");
+            Assert.Equal("2", reg.Element("entries").Attribute("count").Value);
+            var entry = reg.Element("entries").Elements("entry").Single();
             Assert.Equal(new[] { "HKLM\\Software", "Version", "String", "1.0" },
                 new[] { entry.Attribute("key").Value, entry.Attribute("name").Value, entry.Attribute("kind").Value, entry.Value });
 
