@@ -92,8 +92,7 @@ namespace Check.R.Crawlers.Fix
                 }
                 catch (Exception e)
                 {
-                    var hasherType = _hasher.GetType().ToString();
-                    Logger.Error(hasherType + ": " + e.Message +  " " + (e.InnerException?.Message ?? String.Empty));
+                    Logger.Error(_hasher.GetType() + ": " + e.Message +  " " + (e.InnerException?.Message ?? String.Empty));
                 }
 
                 if (hashes.ContainsKey(item))

@@ -24,13 +24,13 @@ namespace Check.R.Crawlers.Fix
             var excludedDirectories = new List<string>();
             // A root that lies inside an exclude entry is dropped, and that exclude entry is
             // recorded.
-            var includeDirs = paths.ExcludeDirectoriesUsing(excludePaths, excludedDirectories.Add).ToList();
+            var includeDirs = paths.ExcludeDirectoriesUsing(excludePaths, excludedDirectories.Add);
             // Exclude entries that dropped a root are left out of the later subpath filter.
             var excludeDirs = excludePaths.Except(excludedDirectories).ToList();
 
             if (includeDirs.Count == 0)
             {
-                Logger.Info($"There are no directories for enumerating (after applying exclude list).");
+                Logger.Info("There are no directories for enumerating (after applying exclude list).");
                 return new List<string>();
             }
             else
