@@ -210,12 +210,12 @@ namespace Check.R.Crawlers.Fix
 
 
 
-    /// <summary>
-    /// Appends the job to rootXml in the order fs_fixation, reg_fixation, checksum_method,
-    /// enable_detailed_logging, mirroring what ToFixationParameters reads. checksum_method is
-    /// written only when a file system part exists.
-    /// </summary>
-    public static XElement AttachToXml(this FixationParameters fixationParameters, XElement rootXml) {
+        /// <summary>
+        /// Appends the job to rootXml in the order fs_fixation, reg_fixation, checksum_method,
+        /// enable_detailed_logging, mirroring what ToFixationParameters reads. checksum_method is
+        /// written only when a file system part exists.
+        /// </summary>
+        public static XElement AttachToXml(this FixationParameters fixationParameters, XElement rootXml) {
             if (fixationParameters == null)
             {
                 throw new ArgumentNullException(nameof(fixationParameters));
